@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using iOSCrashLogTool;
+using Newtonsoft.Json.Linq;
 
 namespace CrashLogsSymbolicateUtility_iOS
 {
@@ -566,6 +567,10 @@ namespace CrashLogsSymbolicateUtility_iOS
 		/// </summary>
 		static void MarkSearchString (RichTextBox txt, string text, Font fn)
 		{
+			// Mono's RichTextBox.Find throws for an empty string; an empty search marks nothing.
+			if (string.IsNullOrEmpty (text))
+				return;
+
 			// Get the range of text to format.
 
 			int startIndex = txt.GetCharIndexFromPosition (new Point (0, 0));
