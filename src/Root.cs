@@ -1109,6 +1109,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 			this.toolTipCommon = new System.Windows.Forms.ToolTip (this.components);
 			this.timerCheckNewVersion = new System.Windows.Forms.Timer (this.components);
 			this.base64ToHex = new System.Windows.Forms.ToolStripMenuItem ();
+			this.librariesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem ();
 			this.statusStrip.SuspendLayout ();
 			this.menuStrip.SuspendLayout ();
 			this.toolStrip.SuspendLayout ();
@@ -1197,7 +1198,8 @@ namespace CrashLogsSymbolicateUtility_iOS
 				this.demangleToolStripMenuItem,
 				this.base64ToHex,
 				this.symbolicateAndSaveAllToolStripMenuItem,
-				this.batchSymbolicateToToolStripMenuItem});
+				this.batchSymbolicateToToolStripMenuItem,
+				this.librariesToolStripMenuItem});
 			this.toolsToolStripMenuItem.Name = "toolsToolStripMenuItem";
 			this.toolsToolStripMenuItem.Size = new System.Drawing.Size (44, 20);
 			this.toolsToolStripMenuItem.Text = "Tools";
@@ -1586,6 +1588,13 @@ namespace CrashLogsSymbolicateUtility_iOS
 			this.base64ToHex.Text = "Base64 to Hex";
 			this.base64ToHex.Click += new System.EventHandler (this.base64ToHex_Click);
 			// 
+			// librariesToolStripMenuItem
+			// 
+			this.librariesToolStripMenuItem.Name = "librariesToolStripMenuItem";
+			this.librariesToolStripMenuItem.Size = new System.Drawing.Size (285, 22);
+			this.librariesToolStripMenuItem.Text = "Export Libraries Symbols...";
+			this.librariesToolStripMenuItem.Click += new System.EventHandler (this.librariesToolStripMenuItem_Click);
+			// 
 			// Root
 			// 
 			this.AllowDrop = true;
@@ -1681,5 +1690,6 @@ namespace CrashLogsSymbolicateUtility_iOS
 		System.Windows.Forms.ToolStripButton toolStripNewVersion;
 		System.Windows.Forms.Timer timerCheckNewVersion;
 		System.Windows.Forms.ToolStripMenuItem base64ToHex;
+		System.Windows.Forms.ToolStripMenuItem librariesToolStripMenuItem;
 	}
 }

@@ -20,6 +20,21 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 			return System.IO.Path.GetFullPath (System.IO.Path.Combine (AppDomain.CurrentDomain.BaseDirectory, "../../../fixtures", relative));
 		}
 
+		/// <summary>
+		/// A scratch copy of the search fixtures, for jobs that write beside the reports.
+		/// </summary>
+		public static string CopyOfSearch ()
+		{
+			string dir = TempDir ();
+			foreach (string file in Directory.GetFiles (Path ("search"), "*", SearchOption.AllDirectories))
+			{
+				string target = dir + file.Substring (Path ("search").Length);
+				Directory.CreateDirectory (System.IO.Path.GetDirectoryName (target));
+				File.Copy (file, target);
+			}
+			return dir;
+		}
+
 		public static string TempDir ()
 		{
 			string dir = System.IO.Path.Combine (System.IO.Path.GetTempPath (), "crashlogtests", Guid.NewGuid ().ToString ("N"));
@@ -28,13 +43,13 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 		}
 
 		/// <summary>
-		/// Searches path with AsyncSearcher into a CSource, as Root does.
+		/// Searches the paths with AsyncSearcher into a CSource, as Root does.
 		/// </summary>
-		public static CSource Search (string path)
+		public static CSource Search (params string[] paths)
 		{
 			var source = new CSource (CMachOSearchW.GetSystemSymbols (), new List<string> ());
 			var searcher = new AsyncSearcher { Destination = source };
-			searcher.RunSearch (path);
+			searcher.RunSearch (new List<string> (paths));
 			while (!searcher.IsSearchStoped)
 				Thread.Sleep (10);
 			searcher.Flush ();
