@@ -582,6 +582,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 				searchIndex = txt.Find (text, searchIndex, endIndex, RichTextBoxFinds.MatchCase);
 				if (searchIndex >= 0)
 				{
+					txt.Select (searchIndex, text.Length);
 					txt.SelectionColor = Color.Red;
 					txt.SelectionFont = fn;
 
@@ -954,7 +955,10 @@ namespace CrashLogsSymbolicateUtility_iOS
 							{
 								txt = "Last Exception Backtrace:";
 							}
-							richTextBoxCrashLog.Find (txt);
+							// Mono's Find gives the position without selecting it, so select it here.
+							var found = richTextBoxCrashLog.Find (txt);
+							if (found >= 0)
+								richTextBoxCrashLog.Select (found, txt.Length);
 							richTextBoxCrashLog.SelectionColor = Color.Red;
 							richTextBoxCrashLog.SelectionFont = _unreadNode;
 							richTextBoxCrashLog.ScrollToCaret ();

@@ -29,7 +29,8 @@ namespace CrashLogsSymbolicateUtility_iOS
 				"3. Select an app, dSYM or library: the AllSymbols tab lists its symbols (type in its box to filter), the Mach-O tab its structure.\r\n" +
 				"4. Tools > Analyze inlined subroutines re-symbolicates the report with the inlined functions from DWARF.\r\n" +
 				"5. Tools > Batch Symbolicate writes every report with a dSYM symbolicated; Batch Symbolicate To writes them into a folder.\r\n" +
-				"6. Tools > Log, Demangler and Base64 to Hex are small helpers.";
+				"6. Tools > Export Libraries Symbols keeps the found libraries' symbols for reports whose libraries aren't searched.\r\n" +
+				"7. Tools > Log, Demangler and Base64 to Hex are small helpers.";
 			// 
 			// Tutorial
 			// 

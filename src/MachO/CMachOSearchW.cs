@@ -100,7 +100,7 @@ namespace MachO
 			}
 			catch (Exception ex)
 			{
-				CConsoleW.WriteLine("Skipped " + path + ": " + ex.Message);
+				CConsoleW.WriteLine("Skipped: " + (ex.Message.Contains(path) ? ex.Message : path + ": " + ex.Message));
 			}
 		}
 

@@ -170,18 +170,36 @@ namespace MachO
 			return _symbols.Format(_textVMAddress, filter ?? "");
 		}
 
+		/// <summary>
+		/// The function and the inlined subroutines around an offset from __TEXT, outermost first,
+		/// each with its file and line, from the slice's DWARF; the symbol name where the DWARF
+		/// covers no function or can't be read. The DWARF read stays until CleanUpInliningInfo.
+		/// </summary>
 		public string GetInliningInfo(ulong offset)
 		{
-			throw new NotImplementedException();
+			// A local copy, so a clean-up from another thread (batch symbolication) can't pull it away.
+			CDwarfW dwarf = _dwarf ?? (_dwarf = new CDwarfW(this));
+			string info = dwarf.IsValid() ? dwarf.GetInliningInfo(_textVMAddress + offset) : null;
+			return info ?? GetSymbolNameAt(offset);
 		}
 
+		/// <summary>
+		/// Drops the DWARF read for GetInliningInfo. A slice whose DWARF could not be read keeps
+		/// that answer, so its message is given only once.
+		/// </summary>
 		public void CleanUpInliningInfo()
 		{
+			if (_dwarf != null && _dwarf.IsValid())
+				_dwarf = null;
 		}
 
+		/// <summary>
+		/// The DWARF line-table rows, one a line: "0x&lt;address&gt; file line"; "" without DWARF.
+		/// </summary>
 		public string DumpDebugLines()
 		{
-			throw new NotImplementedException();
+			CDwarfW dwarf = _dwarf ?? (_dwarf = new CDwarfW(this));
+			return dwarf.IsValid() ? dwarf.DumpDebugLines() : "";
 		}
 
 		public static string GetStrOfFileType(uint type)
@@ -470,5 +488,6 @@ namespace MachO
 		private List<CDyLibW> _required;
 		private List<CDyLibW> _weak;
 		private CSymbolTableW _symbols;
+		private CDwarfW _dwarf;
 	}
 }
