@@ -64,7 +64,8 @@ namespace MachO
 			{
 				if (searchDelegate.isBreak())
 					return;
-				if (!AddBundle(sub, searchDelegate))
+				// Linked folders are not walked into: a link back to a parent would never end.
+				if (!AddBundle(sub, searchDelegate) && (File.GetAttributes(sub) & FileAttributes.ReparsePoint) == 0)
 					Walk(sub, searchDelegate);
 			}
 		}
