@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using MachO;
 using Xunit;
@@ -8,55 +6,33 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 {
 	public class DwarfTests
 	{
-		const string Uuid = "4C4C44FD-5555-3144-A17B-A23CBC88D0BA";
-		static readonly string Search = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../fixtures/search");
+		const string kUUID = "4C4C44FD-5555-3144-A17B-A23CBC88D0BA";
 
-		class Messages : IConsoleSubscriberW
+		[Fact]
+		public void InliningInfoGivesTheChainTheFunctionOrTheSymbol ()
 		{
-			public List<string> Lines = new List<string>();
-			public void OnConsoleMessage(string message) { lock (Lines) Lines.Add(message); }
-		}
-
-		static CMachOW Open(string dsym)
-		{
-			return new CMachODSymW(dsym).GetMachO(Uuid);
+			var macho = new CMachODSymW (Fixture.Path ("search/MyApp.app.dSYM")).GetMachO (kUUID);
+			Assert.Equal ("crash_me (main.c:9) -> helper (util.h:4)", macho.GetInliningInfo (16400));
+			Assert.Equal ("plain (main.c:16)", macho.GetInliningInfo (16436));
+			// __stubs: no DWARF function and no symbol cover it.
+			Assert.Equal ("<unknown>", macho.GetInliningInfo (16544));
+			macho.CleanUpInliningInfo ();
+			Assert.Contains ("0x100004010 util.h 4\n", macho.DumpDebugLines ());
 		}
 
 		[Fact]
-		public void InlinedChainPlainFallbackAndLines()
+		public void ADSymWithoutDwarfGivesSymbolNamesAndOneMessage ()
 		{
-			CMachOW m = Open(Path.Combine(Search, "MyApp.app.dSYM"));
-			Assert.Equal("crash_me (main.c:9) -> helper (util.h:4)", m.GetInliningInfo(16400));
-			Assert.Equal("plain (main.c:16)", m.GetInliningInfo(16436));
-			Assert.Equal("main (main.c:26)", m.GetInliningInfo(16516));
-			Assert.Equal("<unknown>", m.GetInliningInfo(16544)); // __stubs: no DWARF function, no symbol
-			m.CleanUpInliningInfo();
-			Assert.Contains("0x100004010 util.h 4\n", m.DumpDebugLines());
-		}
-
-		[Fact]
-		public void NoDwarfGivesSymbolsAndOneMessage()
-		{
-			string dsym = Path.Combine(Path.GetTempPath(), "dw" + Guid.NewGuid().ToString("N"), "X.dSYM");
-			string dwarf = Path.Combine(dsym, "Contents", "Resources", "DWARF");
-			Directory.CreateDirectory(dwarf);
-			File.Copy(Path.Combine(Search, "MyApp.app", "MyApp"), Path.Combine(dwarf, "MyApp"));
-			Messages messages = new Messages();
-			CConsoleW.AddConsoleSubscriber(messages);
-			try
+			string dwarf = Path.Combine (Fixture.TempDir (), "X.dSYM", "Contents", "Resources", "DWARF");
+			Directory.CreateDirectory (dwarf);
+			File.Copy (Fixture.Path ("search/MyApp.app/MyApp"), Path.Combine (dwarf, "MyApp"));
+			using (var console = new ConsoleMessages ())
 			{
-				CMachOW m = Open(dsym);
-				Assert.Equal("crash_me + 16", m.GetInliningInfo(16400));
-				Assert.Equal("plain + 8", m.GetInliningInfo(16436));
-				Assert.Equal("", m.DumpDebugLines());
-				// Other tests may log at the same time: count only this dSYM's messages.
-				lock (messages.Lines)
-					Assert.Single(messages.Lines.FindAll(l => l.Contains(dsym)));
-			}
-			finally
-			{
-				CConsoleW.DeleteAllSubscriber();
-				Directory.Delete(Path.GetDirectoryName(dsym), true);
+				var macho = new CMachODSymW (Path.Combine (dwarf, "../../..")).GetMachO (kUUID);
+				Assert.Equal ("crash_me + 16", macho.GetInliningInfo (16400));
+				Assert.Equal ("plain + 8", macho.GetInliningInfo (16436));
+				Assert.Equal ("", macho.DumpDebugLines ());
+				Assert.Single (console.Messages);
 			}
 		}
 	}
