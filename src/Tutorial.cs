@@ -23,6 +23,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 			this.textBoxSteps.Multiline = true;
 			this.textBoxSteps.Name = "textBoxSteps";
 			this.textBoxSteps.ReadOnly = true;
+			this.textBoxSteps.TabStop = false;
 			this.textBoxSteps.Text =
 				"1. File > Search in folder (or drop folders on the window): apps, dSYMs, libraries and crash reports are listed in the tree.\r\n" +
 				"2. Select a crash report: the CrashLog tab shows it symbolicated with the dSYM of the same UUID.\r\n" +
