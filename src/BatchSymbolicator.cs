@@ -70,9 +70,9 @@ namespace CrashLogsSymbolicateUtility_iOS
 			if (text == null)
 				throw new IOException ("the report can't be read");
 
-			string target = Path.Combine (Path.GetDirectoryName (log.GetPath ()), Path.GetFileNameWithoutExtension (log.GetPath ()) + kSUFFIX);
-			if (!string.IsNullOrEmpty (_folder) && Path.GetFullPath (Path.Combine (_folder, log.GetName ())) != Path.GetFullPath (log.GetPath ()))
-				target = Path.Combine (_folder, log.GetName ());
+			string target = Path.Combine (_folder, log.GetName ());
+			if (string.IsNullOrEmpty (_folder) || Path.GetFullPath (target) == Path.GetFullPath (log.GetPath ()))
+				target = Path.ChangeExtension (log.GetPath (), null) + kSUFFIX;
 
 			File.WriteAllText (target, CCrashLog.Symbolicate (text, log, dsym, dsym.GetName (), _source, _inlined));
 		}

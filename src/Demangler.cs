@@ -43,18 +43,8 @@ namespace CrashLogsSymbolicateUtility_iOS
 			textBoxDemangled.Text = result.ToString ();
 		}
 
-		protected override void Dispose (bool disposing)
-		{
-			if (disposing && (components != null))
-			{
-				components.Dispose ();
-			}
-			base.Dispose (disposing);
-		}
-
 		void InitializeComponent ()
 		{
-			this.components = new System.ComponentModel.Container ();
 			this.textBoxMangled = new System.Windows.Forms.TextBox ();
 			this.buttonDemangle = new System.Windows.Forms.Button ();
 			this.textBoxDemangled = new System.Windows.Forms.TextBox ();
@@ -102,7 +92,6 @@ namespace CrashLogsSymbolicateUtility_iOS
 			this.PerformLayout ();
 		}
 
-		System.ComponentModel.IContainer components;
 		System.Windows.Forms.TextBox textBoxMangled;
 		System.Windows.Forms.Button buttonDemangle;
 		System.Windows.Forms.TextBox textBoxDemangled;

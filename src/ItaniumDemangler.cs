@@ -240,7 +240,6 @@ namespace CrashLogsSymbolicateUtility_iOS
 		{
 			readonly string _s;
 			int _p;
-			int _depth;
 			readonly List<Node> _subs = new List<Node> ();
 			readonly List<Node> _params = new List<Node> ();
 			string _cv = "", _ref = "";	// qualifiers of the last nested name, for its function
@@ -431,8 +430,6 @@ namespace CrashLogsSymbolicateUtility_iOS
 			Node ParseLocal (bool tag)
 			{
 				Expect ('Z');
-				if (++_depth > 256)
-					Fail ();
 				Node enc = ParseEncoding ();
 				Expect ('E');
 				_cv = _ref = "";
@@ -450,7 +447,6 @@ namespace CrashLogsSymbolicateUtility_iOS
 					else
 						Fail ();
 				}
-				_depth--;
 				return new Node (Kind.Local, enc) { B = entity };
 			}
 
@@ -611,18 +607,8 @@ namespace CrashLogsSymbolicateUtility_iOS
 				return Name (text);
 			}
 
-			// Types and local names nest; a limit on the depth keeps bad input from overflowing the stack.
-			Node ParseType ()
-			{
-				if (++_depth > 256)
-					Fail ();
-				Node t = ParseTypeBody ();
-				_depth--;
-				return t;
-			}
-
 			// <type>: builtins come back as they are; every other type joins the substitution table.
-			Node ParseTypeBody ()
+			Node ParseType ()
 			{
 				char c = Peek ();
 				string builtin = Lookup (kBuiltins, 2, c == 'D' ? _s.Substring (_p, Math.Min (2, _s.Length - _p)) : c.ToString ());

@@ -167,7 +167,7 @@ namespace MachO
 
 		public string GetSymbols(string filter)
 		{
-			return _symbols.Format(_textVMAddress, filter ?? "");
+			return _symbols.Format(_textVMAddress, filter);
 		}
 
 		/// <summary>
