@@ -174,28 +174,31 @@ namespace CrashLogsSymbolicateUtility_iOS
 		}
 
 		/// <summary>
-		/// Drains the queues without taking the lock, so it should only be called after the search
-		/// thread has finished. With no destination set, the queues are left untouched.
+		/// Drains the queues under the lock, as an earlier search may still be adding to them.
+		/// With no destination set, the queues are left untouched.
 		/// </summary>
 		public void Flush()
 		{
-			if (Destination != null)
+			lock (_sync_obj)
 			{
-				while (_applications.Count > 0)
+				if (Destination != null)
 				{
-					Destination.Add(_applications.Dequeue());
-				}
-				while (_crash_logs.Count > 0)
-				{
-					Destination.Add(_crash_logs.Dequeue());
-				}
-				while (_dsyms.Count > 0)
-				{
-					Destination.Add(_dsyms.Dequeue());
-				}
-				while (_dylibs.Count > 0)
-				{
-					Destination.Add(_dylibs.Dequeue());
+					while (_applications.Count > 0)
+					{
+						Destination.Add(_applications.Dequeue());
+					}
+					while (_crash_logs.Count > 0)
+					{
+						Destination.Add(_crash_logs.Dequeue());
+					}
+					while (_dsyms.Count > 0)
+					{
+						Destination.Add(_dsyms.Dequeue());
+					}
+					while (_dylibs.Count > 0)
+					{
+						Destination.Add(_dylibs.Dequeue());
+					}
 				}
 			}
 		}
@@ -292,20 +295,21 @@ namespace CrashLogsSymbolicateUtility_iOS
 
 		private void Search()
 		{
-			// The lock is held for the whole search, so Dequeue calls and OnFind callbacks from
-			// other threads block until it ends. OnFind on this same thread re-enters the monitor,
-			// which is allowed.
+			// Only the copy of the paths is taken under the lock, so Dequeue calls and a new
+			// RunSearch from other threads wait for no more than one OnFind while the search runs.
+			List<String> paths;
 			lock (_sync_obj)
 			{
-				for (int i = 0; i < _paths.Count; ++i)
-				{
-					if (isBreak())
-						break;
+				paths = new List<String>(_paths);
+			}
+			for (int i = 0; i < paths.Count; ++i)
+			{
+				if (isBreak())
+					break;
 
-					CurrentSearchingDir = _paths[i];
+				CurrentSearchingDir = paths[i];
 
-					CMachOSearchW.Search(_paths[i], this);
-				}
+				CMachOSearchW.Search(paths[i], this);
 			}
 		}
 

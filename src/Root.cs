@@ -839,7 +839,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 								machoNode.Nodes.Add ("SHA-256 by section \"__text\": " + macho.GetSHA256BySectionText ());
 								machoNode.Nodes.Add ("File type: " + CMachOW.GetStrOfFileType (macho.FileType ()));
 								machoNode.Nodes.Add ("CPU type: " + CMachOW.GetStrOfCPUType (macho.CPUType ()));
-								machoNode.Nodes.Add ("CPU type: " + CMachOW.GetStrOfCPUSubType (macho.CPUType (), macho.CPUSubType ()));
+								machoNode.Nodes.Add ("CPU subtype: " + CMachOW.GetStrOfCPUSubType (macho.CPUType (), macho.CPUSubType ()));
 
 								var required = macho.GetRequiredDyLibs ();
 								var weak = macho.GetWeakDyLibs ();

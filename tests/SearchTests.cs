@@ -1,5 +1,8 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using MachO;
 using Xunit;
@@ -89,6 +92,24 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 			var searchDelegate = new BreakAfterFirstFind ();
 			CMachOSearchW.Search (Fixture.Path ("search"), searchDelegate);
 			Assert.Equal (1, searchDelegate.Found);
+		}
+
+		[Fact]
+		public void DequeueAnswersWhileTheSearchRuns ()
+		{
+			// Reading a named pipe waits for a writer, which holds the search on that report.
+			string dir = Fixture.TempDir ();
+			string held = Path.Combine (dir, "held.crash");
+			Process.Start ("mkfifo", held).WaitForExit ();
+			var searcher = new AsyncSearcher ();
+			searcher.RunSearch (dir);
+			Thread.Sleep (200);
+
+			bool answered = Task.Run (() => searcher.DequeueCrashLogs ()).Wait (5000);
+			File.WriteAllText (held, "");
+			while (!searcher.IsSearchStoped)
+				Thread.Sleep (10);
+			Assert.True (answered);
 		}
 	}
 }

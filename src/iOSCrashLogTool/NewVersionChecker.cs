@@ -120,10 +120,11 @@ namespace iOSCrashLogTool
                 req.Method         = "GET";
                 req.KeepAlive      = true;
                 req.ProtocolVersion= HttpVersion.Version11;
-                HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
-                StreamReader reader  = new StreamReader(resp.GetResponseStream());
-                result               = reader.ReadToEnd();
-                reader.Close();
+                using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                using (StreamReader reader = new StreamReader(resp.GetResponseStream()))
+                {
+                    result = reader.ReadToEnd();
+                }
             }
             catch (Exception)
             {
