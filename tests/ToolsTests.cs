@@ -80,8 +80,13 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 			Assert.DoesNotContain ("crash_me", File.ReadAllText (Path.Combine (dir, "MyApp_segv.crash")));
 		}
 
+		// Mono reads the folder of its user trust store once, so every stand-in server writes its
+		// certificate into this one.
+		static readonly string kTrust = Fixture.TempDir ();
+
 		static NewVersionChecker Check (int port, string key)
 		{
+			Environment.SetEnvironmentVariable ("XDG_CONFIG_HOME", kTrust);
 			WebRequest.DefaultWebProxy = new WebProxy ("http://127.0.0.1:" + port);
 			var checker = new NewVersionChecker (5000, key);
 			checker.Check ();
@@ -121,7 +126,7 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 		public void NewVersionCheckAsksTheUpdateServer (string latest, string key, bool newer)
 		{
 			int port = FreePort ();
-			var server = Process.Start ("python3", Fixture.Path ("../../stubs/update-server.py") + " " + port + " " + latest);
+			var server = Process.Start ("python3", Fixture.Path ("../../stubs/update-server.py") + " " + port + " " + latest + " " + kTrust);
 			try
 			{
 				WaitForServer (port);

@@ -14,7 +14,7 @@ namespace iOSCrashLogTool
 {
     class NewVersionChecker
     {
-        private const String kCHECK_URL            = "http://updates.example/online/scripts/public/gold/vcheck.py";
+        private const String kCHECK_URL            = "https://updates.example/online/scripts/public/gold/vcheck.py";
         public readonly String kCurrentVersion     = "";
 
         private Object _lock;
