@@ -106,7 +106,8 @@ namespace CrashLogsSymbolicateUtility_iOS.Tests
 			Thread.Sleep (200);
 
 			bool answered = Task.Run (() => searcher.DequeueCrashLogs ()).Wait (5000);
-			File.WriteAllText (held, "");
+			// Another process writes, as this one's reader shares the file with no writer.
+			Process.Start ("sh", "-c ': > " + held + "'").WaitForExit ();
 			while (!searcher.IsSearchStoped)
 				Thread.Sleep (10);
 			Assert.True (answered);
