@@ -876,7 +876,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 									var segment = macho.GetSegmentAt (j);
 									var segmentNode = segmentsNode.Nodes.Add (j + ".  " + segment.GetName () + "  [VM Address: 0x" + Convert.ToString ((long)segment.GetVMAddress (), 16) + " VM Size: 0x" + Convert.ToString ((long)segment.GetVMSize (), 16) + "]");
 
-									for (int k = 0; k < (long)segment.GetSectionCount (); ++k)
+									for (int k = 0; k < segment.GetSectionCount (); ++k)
 									{
 										var section = segment.GetSectionAt (k);
 										segmentNode.Nodes.Add (k + ".  " + section.GetName () + "  [Address: 0x" + Convert.ToString ((long)section.GetAddress (), 16) + " Size: 0x" + Convert.ToString ((long)section.GetSize (), 16) +"]");
@@ -946,7 +946,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 							stopwatch.Stop ();						
 
 							_log.AddMessage (Log.EMESSAGE.EMESSAGE_INFO, "Total time of symbolicate: " + 
-								((float)stopwatch.ElapsedMilliseconds/1000.0f).ToString() + "s");
+								(stopwatch.ElapsedMilliseconds/1000.0f).ToString() + "s");
 							
 							// When the report has a "Last Exception Backtrace:" section, that
 							// heading is highlighted in preference to "Crashed:".
@@ -1042,11 +1042,9 @@ namespace CrashLogsSymbolicateUtility_iOS
 			{
 				var libs = new List<CFATW>();
 
-				// Each library is cast to CFATW. An entry of any other type throws
-				// InvalidCastException and nothing is exported.
 				for (int i = 0; i < _source.GetDYLIBCount (); ++i)
 				{
-					libs.Add ((CFATW)_source.GetDYLIBAt (i));
+					libs.Add (_source.GetDYLIBAt (i));
 				}
 				CFATW.Export (libs, folderBrowser.SelectedPath);
 			}

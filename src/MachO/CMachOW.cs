@@ -144,7 +144,7 @@ namespace MachO
 		public byte[] GetSectionData(string segmentName, string sectionName)
 		{
 			CSectionW section = FindSection(segmentName, sectionName);
-			if (section == null || section.GetOffset() == 0 || (ulong)section.GetOffset() + section.GetSize() > (ulong)_size)
+			if (section == null || section.GetOffset() == 0 || section.GetOffset() + section.GetSize() > (ulong)_size)
 				return null;
 			byte[] result = new byte[section.GetSize()];
 			Array.Copy(_data, _base + (int)section.GetOffset(), result, 0, result.Length);
