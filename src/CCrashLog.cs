@@ -158,8 +158,8 @@ namespace CrashLogsSymbolicateUtility_iOS
                                 // The text after "+ " is parsed as a decimal offset, not hex. For
                                 // "... + 96" the offset looked up is 96. Any trailing non-digit
                                 // text makes Convert throw.
-                                string hex_virtual_address          = log_line.Substring( plus_pos + 2 , len - ( plus_pos + 2) ) ; 
-                                ulong dec_virtual_address           = System.Convert.ToUInt64( hex_virtual_address, 10 );
+                                string str_dec_virtual_address      = log_line.Substring( plus_pos + 2 , len - ( plus_pos + 2) ) ; 
+                                ulong dec_virtual_address           = System.Convert.ToUInt64( str_dec_virtual_address, 10 );
 
                                 string symbolname                   = "<invalid>";
 
@@ -192,8 +192,8 @@ namespace CrashLogsSymbolicateUtility_iOS
 
                                     if( symbolname_start_pos >= 0 && plus_pos > symbolname_start_pos && len > plus_pos )
                                     {
-                                        string hex_virtual_address      = log_line.Substring( plus_pos + 2 , len - ( plus_pos + 2) ) ; 
-                                        dec_lib_virtual_address         = System.Convert.ToUInt64( hex_virtual_address, 10 );
+                                        string str_dec_virtual_address  = log_line.Substring( plus_pos + 2 , len - ( plus_pos + 2) ) ; 
+                                        dec_lib_virtual_address         = System.Convert.ToUInt64( str_dec_virtual_address, 10 );
                                     }
 
                                     if( dylibs_list.ContainsKey( link_map.Values[i] ) )
@@ -218,7 +218,6 @@ namespace CrashLogsSymbolicateUtility_iOS
                                         // from the symbol package leaves the line unchanged.
                                         if( source.GetSymbolPackage() != null )
                                         {
-                                            CMachOW mach_o_ = fat.GetMachO( info.GetUUID() );
                                             string symbolname = source.GetSymbolPackage().GetSymbolNameAt( link_map.Values[i], dec_lib_virtual_address );
 
                                             if( !string.IsNullOrEmpty( symbolname ) )

@@ -103,36 +103,27 @@ namespace CrashLogsSymbolicateUtility_iOS
         }
         public MachO.CMachOApplicationW                     GetApplicationByUUID(String uuid)
         {
-            MachO.CMachOApplicationW result = GetByUUID(_applicationList, uuid);
-            return result;
+            return GetByUUID(_applicationList, uuid);
         }
         public MachO.CMachODSymW                            GetDSYMByUUID(String uuid)
         {
-            MachO.CMachODSymW result        = GetByUUID(_dSYMList, uuid);
-            return result;
+            return GetByUUID(_dSYMList, uuid);
         }
         public MachO.CMachODyLibW                           GetDYLIBByUUID(String uuid)
         {
-            MachO.CMachODyLibW result       = GetByUUID(_dylibsList, uuid);
-            return result;
+            return GetByUUID(_dylibsList, uuid);
         }
         public MachO.CFATW                            GetFATByUUID(String uuid)
         {
             MachO.CFATW result = null;
 
-            MachO.CMachOApplicationW app = GetApplicationByUUID(uuid);
-            result                       = app;
-            if (app != null)
+            if ((result = GetApplicationByUUID(uuid)) != null)
                 return result;
 
-            MachO.CMachODSymW dsym       = GetDSYMByUUID(uuid);
-            result                       = dsym;
-            if (dsym != null)
+            if ((result = GetDSYMByUUID(uuid)) != null)
                 return result;
 
-            MachO.CMachODyLibW dylib     = GetDYLIBByUUID(uuid);
-            result                       = dylib;
-            if (dylib != null)
+            if ((result = GetDYLIBByUUID(uuid)) != null)
                 return result;
 
             return result;
@@ -183,14 +174,10 @@ namespace CrashLogsSymbolicateUtility_iOS
             if ((result = GetApplicationByPath(path)) != null)
                 return result;
 
-            MachO.CMachODSymW dsym       = GetDSYMByPath(path);
-            result                       = dsym;
-            if (dsym != null)
+            if ((result = GetDSYMByPath(path)) != null)
                 return result;
 
-            MachO.CMachODyLibW dylib     = GetDYLIBByPath(path);
-            result                       = dylib;
-            if (dylib != null)
+            if ((result = GetDYLIBByPath(path)) != null)
                 return result;
 
             return result;
