@@ -61,7 +61,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 		NewVersionChecker _versions;
 
 		Font _defaultFont;
-		Font _unreadNode;
+		Font _boldFont;
 
 		AsyncSearcher _searcher;
 		ISource _source;
@@ -115,7 +115,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 			_treeView.DataSource = _source;
 
 			_defaultFont = richTextBoxCrashLog.Font;
-			_unreadNode = new Font (richTextBoxCrashLog.Font.FontFamily,
+			_boldFont = new Font (richTextBoxCrashLog.Font.FontFamily,
 				richTextBoxCrashLog.Font.Size, FontStyle.Bold);
 
 			_log = new Log ();
@@ -762,7 +762,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 			_log.Show ();
 		}
 
-		void toolStripButton1_Click (object sender, EventArgs e)
+		void toolStripAnalyzeInlined_Click (object sender, EventArgs e)
 		{
 			refreshNode (treeView.SelectedNode, true);
 		}
@@ -960,7 +960,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 							if (found >= 0)
 								richTextBoxCrashLog.Select (found, txt.Length);
 							richTextBoxCrashLog.SelectionColor = Color.Red;
-							richTextBoxCrashLog.SelectionFont = _unreadNode;
+							richTextBoxCrashLog.SelectionFont = _boldFont;
 							richTextBoxCrashLog.ScrollToCaret ();
 
 							toolStripStatus.Text = "Symbolicated";
@@ -1320,7 +1320,7 @@ namespace CrashLogsSymbolicateUtility_iOS
 			this.toolStripAnalyzeInlined.Name = "toolStripAnalyzeInlined";
 			this.toolStripAnalyzeInlined.Size = new System.Drawing.Size (23, 22);
 			this.toolStripAnalyzeInlined.ToolTipText = "Analyze inlined subroutines (4-30s).";
-			this.toolStripAnalyzeInlined.Click += new System.EventHandler (this.toolStripButton1_Click);
+			this.toolStripAnalyzeInlined.Click += new System.EventHandler (this.toolStripAnalyzeInlined_Click);
 			// 
 			// toolStripNewVersion
 			// 

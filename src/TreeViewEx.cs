@@ -307,13 +307,13 @@ namespace CrashLogsSymbolicateUtility_iOS
                 for( int i=0; i < _crash_logs.Nodes.Count ; i++ )
                 {
                     System.Windows.Forms.TreeNode tn    = _crash_logs.Nodes[i];
-                    CMachODSymW app                     = _dataSource.GetDSYMByUUID( ( tn.Tag as CMachOCrashLogW ).GetUUID() );
+                    CMachODSymW dsym                    = _dataSource.GetDSYMByUUID( ( tn.Tag as CMachOCrashLogW ).GetUUID() );
 
                     // The icon records whether debug symbols exist for this log. Nested copies of
                     // the log keep the default icon.
-                    if( app != null )
+                    if( dsym != null )
                     {
-                        AddDSYMNode( tn, app, true );
+                        AddDSYMNode( tn, dsym, true );
                         tn.SelectedImageKey =  CrashLogIcon;
                         tn.ImageKey         =  CrashLogIcon;
                     }

@@ -18,14 +18,14 @@ namespace iOSCrashLogTool
         public readonly String kCurrentVersion     = "";
 
         private Object _lock;
-        private Thread _currentSearchThread;
+        private Thread _checkThread;
         private String _newVersionUrl;
 
         public NewVersionChecker(int defaultTime, String key)
         {
             IsNewVersionAvaliable         = false;
             IsNewVersionAlreadyChecked    = false;
-            _currentSearchThread          = null;
+            _checkThread                  = null;
             _lock                         = new Object();
             kCurrentVersion               = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString().Replace(".", "");
 
@@ -45,7 +45,7 @@ namespace iOSCrashLogTool
             {
                 bool result = false;
                 lock(_lock)
-                result      = !(_currentSearchThread == null);
+                result      = !(_checkThread == null);
 
                 return result;
             }
@@ -66,10 +66,10 @@ namespace iOSCrashLogTool
         {
             lock (_lock)
             {
-                if (_currentSearchThread == null)
+                if (_checkThread == null)
                 {
-                    _currentSearchThread = new Thread(DoCheck);
-                    _currentSearchThread.Start();
+                    _checkThread = new Thread(DoCheck);
+                    _checkThread.Start();
                     return true;
                 }
             }
@@ -106,7 +106,7 @@ namespace iOSCrashLogTool
 
             lock (_lock)
             {
-                _currentSearchThread = null;
+                _checkThread = null;
                 IsNewVersionAlreadyChecked = true;
             }
         }
