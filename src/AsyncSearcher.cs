@@ -227,11 +227,11 @@ namespace CrashLogsSymbolicateUtility_iOS
 			}
 		}
 
-		public void OnFind(CMachODyLibW crash_log)
+		public void OnFind(CMachODyLibW dylib)
 		{
 			lock (_sync_obj)
 			{
-				_dylibs.Enqueue(crash_log);
+				_dylibs.Enqueue(dylib);
 			}
 		}
 
